@@ -1,0 +1,66 @@
+using System;
+using System.Xml.XPath;
+
+namespace Ralsavel.eDeklaracje.BO
+{
+    public class VAT_7K : DeklaracjaBase, INaglowekDeklaracji
+    {
+        public VAT_7K(XPathNavigator nav)
+        { this.nav = nav; }
+
+        public override string PobierzPodatnika()
+        {
+            XPathNavigator nav_n =nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/Nazwisko");
+            if (nav_n != null)
+            {
+                XPathNavigator nav_i = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/ImiePierwsze");
+                return nav_n.Value + " " + nav_i.Value;
+            }
+            else
+            {
+                nav_n = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/PelnaNazwa");
+                return nav_n.Value;
+            }
+        }
+
+        public override string PobierzNipPodatnika()
+        {
+            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/NIP");
+            if (nav_n != null)
+                return nav_n.Value;
+            else
+            {
+                nav_n = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/NIP");
+                return nav_n.Value;
+            }
+        }
+
+        public override DateTime? PobierzOkresOd()
+        {
+            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+            if (nav_n != null)
+            {
+                XPathNavigator nav_y= nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+                if (nav_y == null)
+                    return null;
+                else
+                    return DateUtils.GetStartOfQuarter(nav_y.ValueAsInt, nav_n.ValueAsInt);
+            }
+            return null;
+        }
+
+        public override DateTime? PobierzOkresDo()
+        {
+            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+            if (nav_n != null)
+            {
+                XPathNavigator nav_y = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+                if (nav_y == null)
+                    return null;
+                else
+                    return DateUtils.GetEndOfQuarter(nav_y.ValueAsInt, nav_n.ValueAsInt);
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using Ralsavel.Utils;
+using System;
+using System.Xml.XPath;
+
+namespace Ralsavel.eDeklaracje.BO
+{
+    public class VatUE : DeklaracjaBase, INaglowekDeklaracji
+    {
+        public VatUE(XPathNavigator nav)
+        {
+            this.nav = nav;
+        }
+        public override string PobierzPodatnika()
+        {
+            // osoby fizyczne: Nazwisko, ImiePierwsze
+            // osoby niefizyczne: PelnaNazwa
+            XPathNavigator imie = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/Nazwisko");
+            if (imie != null)
+            {
+                XPathNavigator nazwisko = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/ImiePierwsze");
+                return imie.Value + " " + nazwisko.Value;
+            }
+            imie = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/PelnaNazwa");
+            return imie.Value;
+        }
+        public override string PobierzNipPodatnika()
+        {
+            XPathNavigator nip = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/NIP");
+            if(nip!=null)
+            {
+                return nip.Value;
+            }
+            nip = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/NIP");
+            return nip.Value;
+        }
+        public override System.Nullable<DateTime> PobierzOkresOd()
+        {
+            XPathNavigator xpkw = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+            if (xpkw == null)
+                return null;
+            XPathNavigator xpry = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+            if (xpry == null)
+                return null;
+            return DateUtils.GetStartOfQuarter(xpry.ValueAsInt, xpkw.ValueAsInt);
+        }
+        public override System.Nullable<DateTime> PobierzOkresDo()
+        {
+            XPathNavigator xpkw = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+            if (xpkw == null)
+                return null;
+            XPathNavigator xpry = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+            if (xpry == null)
+                return null;
+            return DateUtils.GetEndOfQuarter(xpry.ValueAsInt, xpkw.ValueAsInt);
+        }
+        public override bool PobierzKorekta()
+        {
+            XPathNavigator xpnode = nav.SelectSingleNode("/Deklaracja/Naglowek/KodFormularza");
+            if (xpnode == null)
+                return false;
+            if (xpnode.Value == "VAT-UEK")
+                return true;
+            string cel = string.Empty;
+            XPathNavigator xpcel = nav.SelectSingleNode("/Deklaracja/Naglowek/CelZlozenia");
+            if (xpcel != null)
+                cel = xpcel.Value;
+            return cel.Equals("2");
+        }
+    }
+}

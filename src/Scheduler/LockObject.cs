@@ -1,0 +1,9 @@
+namespace Ralsavel.eDeklaracje.Scheduler
+{
+    public class LockObject
+    {
+        public static object __syncLock = new object();
+        public static bool __runing = false;
+    }
+
+}
