@@ -45,7 +45,7 @@ namespace Ralsavel.eDeklaracje
                     if (txtReader.HasAttributes)
                     {
                         txtReader.MoveToFirstAttribute();
-                        while (txtReader.MoveToNextAttribute())
+                        do
                         {
                             if (txtReader.Name.Equals("xsi:noNamespaceSchemaLocation"))
                             {
@@ -53,6 +53,7 @@ namespace Ralsavel.eDeklaracje
                                 break;
                             }
                         }
+                        while (txtReader.MoveToNextAttribute());
                         if (!string.IsNullOrEmpty(schemalocation))
                             break;
                         txtReader.MoveToElement();

@@ -217,7 +217,7 @@ namespace Ralsavel.eDeklaracje.BO
                 try
                 {
                     string sciezka = Path.GetDirectoryName(NazwaPliku);
-                    int ostatni = sciezka.LastIndexOf(@"\");
+                    int ostatni = sciezka.LastIndexOf(Path.DirectorySeparatorChar);
                     _status = sciezka.Substring(ostatni + 1, sciezka.Length - ostatni - 1);
                 }
                 catch
@@ -231,14 +231,14 @@ namespace Ralsavel.eDeklaracje.BO
         {
             LoadProperty<DateTime>(DataModyfikacjiProperty, System.IO.File.GetLastWriteTimeUtc(nazwapliku.Value));
             LoadProperty<string>(NazwaPlikuProperty, nazwapliku.Value);
-            int ostatni = NazwaPliku.LastIndexOf(@"\");
+            int ostatni = NazwaPliku.LastIndexOf(Path.DirectorySeparatorChar);
             LoadProperty<string>(KatalogProperty, NazwaPliku.Substring(0, ostatni));
         }
         private void DataPortal_Fetch(string nazwaPliku)
         {
             LoadProperty<DateTime>(DataModyfikacjiProperty, System.IO.File.GetLastWriteTimeUtc(nazwaPliku));
             LoadProperty<string>(NazwaPlikuProperty, nazwaPliku);
-            int ostatni = NazwaPliku.LastIndexOf(@"\");
+            int ostatni = NazwaPliku.LastIndexOf(Path.DirectorySeparatorChar);
             LoadProperty<string>(KatalogProperty, NazwaPliku.Substring(0, ostatni));
         }
 
@@ -333,7 +333,7 @@ namespace Ralsavel.eDeklaracje.BO
         {
             if (_nazwaBezSciezki != null) return _nazwaBezSciezki;
             _nazwaBezSciezki = NazwaPliku;
-            int ostatnia = _nazwaBezSciezki.LastIndexOf('\\');
+            int ostatnia = _nazwaBezSciezki.LastIndexOf(Path.DirectorySeparatorChar);
             if (ostatnia > 0) _nazwaBezSciezki =
               _nazwaBezSciezki.Substring(ostatnia, _nazwaBezSciezki.Length - ostatnia);
             return _nazwaBezSciezki;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace Ralsavel.eDeklaracje.BO
 {
     using Csla;
-    using Csla.Validation;
     using System.Configuration;
     using System.IO;
     using System.Threading;

@@ -1,4 +1,3 @@
-using Ralsavel.Utils;
 using System;
 using System.Xml.XPath;
 

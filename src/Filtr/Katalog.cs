@@ -72,13 +72,13 @@ namespace Ralsavel.eDeklaracje.Filtr
                 string[] directory = Directory.GetDirectories(Sciezka, "*", SearchOption.AllDirectories);
                 foreach (var item in directory)
                 {
-                    int index = item.LastIndexOf("\\");
+                    int index = item.LastIndexOf(Path.DirectorySeparatorChar);
                     if (index > 0)
                     {
-                        // The segment keeps its leading backslash, which is why it is compared
-                        // with @"\UPO".
+                        // The segment keeps its leading separator, which is why it is compared
+                        // with the separator followed by UPO.
                         string folder = item.Substring(index, item.Length - index);
-                        if (folder == @"\UPO")
+                        if (folder == Path.DirectorySeparatorChar + "UPO")
                             continue;
                     }
                     count += Directory.GetFiles(item, "*.xml").Length;
@@ -362,9 +362,9 @@ namespace Ralsavel.eDeklaracje.Filtr
             if (items.Count == 0) return;
             foreach (var item in items)
             {
-                // The name keeps its leading backslash. For example, "C:\x\a.xml" becomes
+                // The name keeps its leading separator. For example, "C:\x\a.xml" becomes
                 // "\a.xml".
-                int index = item.LastIndexOf('\\');
+                int index = item.LastIndexOf(Path.DirectorySeparatorChar);
                 string name = item;
                 if (index > 0)
                     name = item.Substring(index, item.Length - index);
@@ -375,7 +375,7 @@ namespace Ralsavel.eDeklaracje.Filtr
             // is never empty here because of the earlier return.
             wszystkiepliki = wszystkiepliki.Substring(0, wszystkiepliki.Length - 1);
 
-            string result = WaproeDeklaracjeLibrary.EDeklaracje.PodpisPliki(this.Sciezka, wszystkiepliki, "Skrzynka nadawcza", "signed.xml");
+            string result = WaproeDeklaracjeLibrary.EDeklaracje.PodpisPliki(this.Sciezka, wszystkiepliki, Filtr.Katalogi.PobierzKatalogi().PodKatalogiDict["Skrzynka nadawcza"].Sciezka, "signed.xml");
 
             // The outbox caption is refreshed after signing, and then send/receive starts.
             Filtr.Katalogi.PobierzKatalogi().PodKatalogiDict["Skrzynka nadawcza"].RefreshCaption();
@@ -401,7 +401,7 @@ namespace Ralsavel.eDeklaracje.Filtr
             if (items.Count == 0) return;
             foreach (var item in items)
             {
-                int index = item.LastIndexOf('\\');
+                int index = item.LastIndexOf(Path.DirectorySeparatorChar);
                 string name = item;
                 if (index > 0)
                     name = item.Substring(index, item.Length - index);
@@ -430,11 +430,11 @@ namespace Ralsavel.eDeklaracje.Filtr
             // With nothing selected, no file moves, but send/receive still starts.
             foreach (var item in items)
             {
-                int index = item.LastIndexOf('\\');
+                int index = item.LastIndexOf(Path.DirectorySeparatorChar);
                 string name = item;
                 if (index > 0)
                     name = item.Substring(index, item.Length - index);
-                // name already starts with a backslash, so it is appended to the folder path
+                // name already starts with a separator, so it is appended to the folder path
                 // directly.
                 string destination = Filtr.Katalogi.PobierzKatalogi().PodKatalogiDict["Skrzynka nadawcza"].Sciezka + name;
                 File.Move(item, destination);
@@ -487,7 +487,7 @@ namespace Ralsavel.eDeklaracje.Filtr
             string[] folders = Directory.GetDirectories(Ralsavel.eDeklaracje.Config.Konfiguracja.PobierzKatalogUzytkownika(), "Fir*");
             foreach (var folder in folders)
             {
-                string dir = System.IO.Path.Combine(folder, "Export\\Pit");
+                string dir = System.IO.Path.Combine(folder, "Export", "Pit");
                 if (Ralsavel.eDeklaracje.Config.Konfiguracja.NazwaAplikacji == "WF-FaKir dla Windows") dir = folder;
 
                 if (!Directory.Exists(dir)) continue;
@@ -546,10 +546,9 @@ namespace Ralsavel.eDeklaracje.Filtr
 
         internal void RefreshCaption()
         {
-            // Counts every .xml below the folder, UPO subfolders included. It then refreshes the
-            // grandparent Katalog as well, so totals propagate upward.
-            int count = Directory.GetFiles(Sciezka, "*.xml", SearchOption.AllDirectories).Length;
-            Caption = string.Format("{0} ({1})", Nazwa, count);
+            // Counts as Caption does, UPO subfolders left out. It then refreshes the grandparent
+            // Katalog as well, so totals propagate upward.
+            Caption = string.Format("{0} ({1})", Nazwa, _filesCount);
             if(Parent!=null && Parent.Parent!=null) Parent.Parent.RefreshCaption();
         }
     }
