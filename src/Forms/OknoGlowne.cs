@@ -135,7 +135,6 @@ namespace Ralsavel.eDeklaracje.Forms
             this.gridDokumenty.AllowUserToAddRows = false;
             this.gridDokumenty.AllowUserToDeleteRows = false;
             this.gridDokumenty.AutoGenerateColumns = false;
-            this.gridDokumenty.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             this.gridDokumenty.Dock = System.Windows.Forms.DockStyle.Fill;
             this.gridDokumenty.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
                 Kolumna(new DataGridViewCheckBoxColumn(), "Selected", ""),

@@ -55,8 +55,6 @@ namespace Csla
                 get { return _fieldManager; }
             }
 
-            public bool IsChild { get; private set; }
-
             protected static PropertyInfo<P> RegisterProperty<P>(Type objectType, PropertyInfo<P> info)
             {
                 return info;
@@ -83,7 +81,7 @@ namespace Csla
 
             protected void MarkAsChild()
             {
-                IsChild = true;
+                // Nothing here depends on an object being a child of a list.
             }
         }
     }
