@@ -78,12 +78,19 @@ namespace Ralsavel.eDeklaracje.Tests
         /// <summary>Wybiera katalog w drzewie okna i naciska przycisk czynności, potem czeka na jej koniec.</summary>
         public void Uruchom(string katalog, string operacja)
         {
-            W(delegate
-            {
-                Okno.treeKatalogi.SelectedNode = Okno.treeKatalogi.Nodes.Cast<TreeNode>().Single(n => ((Katalog)n.Tag).Nazwa == katalog);
-                Okno.panelOperacje.Controls.OfType<Button>().Single(b => b.Text == operacja).PerformClick();
-                return 0;
-            });
+            W(delegate { Nacisnij(katalog, operacja); return 0; });
+            CzekajNaKoniec();
+        }
+
+        /// <summary>Wybiera katalog w drzewie i naciska przycisk czynności; wołane na wątku okna.</summary>
+        public void Nacisnij(string katalog, string operacja)
+        {
+            Okno.treeKatalogi.SelectedNode = Okno.treeKatalogi.Nodes.Cast<TreeNode>().Single(n => ((Katalog)n.Tag).Nazwa == katalog);
+            Okno.panelOperacje.Controls.OfType<Button>().Single(b => b.Text == operacja).PerformClick();
+        }
+
+        public void CzekajNaKoniec()
+        {
             Czekaj(() => !LockObject.__runing && Application.OpenForms.OfType<ProgressForm>().Count() == 0);
         }
 

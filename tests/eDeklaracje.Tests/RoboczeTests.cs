@@ -72,12 +72,11 @@ namespace Ralsavel.eDeklaracje.Tests
 
             program.W(delegate
             {
-                program.Okno.treeKatalogi.SelectedNode = program.Okno.treeKatalogi.Nodes[0];
-                program.Okno.panelOperacje.Controls.OfType<Button>().Single(b => b.Text == "Weryfikuj wszystkie pliki").PerformClick();
+                program.Nacisnij("Robocze", "Weryfikuj wszystkie pliki");
                 Application.OpenForms.OfType<ProgressForm>().Single().Controls.OfType<Button>().Single().PerformClick();
                 return 0;
             });
-            program.Uruchom("Robocze", "Zaznacz wszystkie pliki");
+            program.CzekajNaKoniec();
 
             Assert.NotEmpty(Directory.GetFiles(robocze));
         }
