@@ -35,6 +35,7 @@ namespace Ralsavel.eDeklaracje
 
 		public bool ValidateXml(string infile)
 		{
+			_ErrorMessage = null;
 			XmlTextReader InputXmlTextReader=new XmlTextReader(infile);
 			InputXmlTextReader.DtdProcessing = DtdProcessing.Ignore;
 			XmlValidatingReader InputXmlValidatingReader=new XmlValidatingReader(InputXmlTextReader);
@@ -43,8 +44,14 @@ namespace Ralsavel.eDeklaracje
 			InputXmlValidatingReader.ValidationEventHandler +=new ValidationEventHandler(ValidationCallBack);
 			m_Success = true;
 
-			while (InputXmlValidatingReader.Read()) {}
-			InputXmlValidatingReader.Close();
+			try
+			{
+				while (InputXmlValidatingReader.Read()) {}
+			}
+			finally
+			{
+				InputXmlValidatingReader.Close();
+			}
 
 			return m_Success;
 		}

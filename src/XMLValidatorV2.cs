@@ -28,16 +28,24 @@ namespace Ralsavel.eDeklaracje
         private bool m_Success;
         public bool ValidateXml(string infile)
         {
+            _ErrorMessage = null;
             XmlTextReader schemaRdr = new XmlTextReader(infile);
             schemaRdr.XmlResolver = null;
-            XmlReaderSettings vrs = new XmlReaderSettings();
-            vrs.ValidationType = ValidationType.Schema;
-            vrs.Schemas.Add(null, "D:\\Lab\\temp\\CIT-6R(1)_v1-1.xsd");
-            vrs.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
-            XmlReader vr = XmlReader.Create(schemaRdr, vrs);
-            m_Success = true;
-            while (vr.Read());
-            vr.Close();
+            try
+            {
+                XmlReaderSettings vrs = new XmlReaderSettings();
+                vrs.ValidationType = ValidationType.Schema;
+                vrs.Schemas.Add(null, "D:\\Lab\\temp\\CIT-6R(1)_v1-1.xsd");
+                vrs.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
+                XmlReader vr = XmlReader.Create(schemaRdr, vrs);
+                m_Success = true;
+                while (vr.Read());
+                vr.Close();
+            }
+            finally
+            {
+                schemaRdr.Close();
+            }
             return m_Success;
         }
         #endregion

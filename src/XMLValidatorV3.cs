@@ -35,31 +35,39 @@ namespace Ralsavel.eDeklaracje
 
         public bool ValidateXml(string infile)
         {
+            string schemalocation = this.schemalocation;
+            _ErrorMessage = null;
             XmlTextReader txtReader;
             if (string.IsNullOrEmpty(schemalocation))
             {
                 txtReader = new XmlTextReader(infile);
                 txtReader.XmlResolver = null;
-                while (txtReader.Read())
+                try
                 {
-                    if (txtReader.HasAttributes)
+                    while (txtReader.Read())
                     {
-                        txtReader.MoveToFirstAttribute();
-                        do
+                        if (txtReader.HasAttributes)
                         {
-                            if (txtReader.Name.Equals("xsi:noNamespaceSchemaLocation"))
+                            txtReader.MoveToFirstAttribute();
+                            do
                             {
-                                schemalocation = txtReader.Value;
-                                break;
+                                if (txtReader.Name.Equals("xsi:noNamespaceSchemaLocation"))
+                                {
+                                    schemalocation = txtReader.Value;
+                                    break;
+                                }
                             }
+                            while (txtReader.MoveToNextAttribute());
+                            if (!string.IsNullOrEmpty(schemalocation))
+                                break;
+                            txtReader.MoveToElement();
                         }
-                        while (txtReader.MoveToNextAttribute());
-                        if (!string.IsNullOrEmpty(schemalocation))
-                            break;
-                        txtReader.MoveToElement();
                     }
                 }
-                txtReader.Close();
+                finally
+                {
+                    txtReader.Close();
+                }
             }
 
             XmlTextReader schemaRdr = new XmlTextReader(infile);
@@ -73,15 +81,22 @@ namespace Ralsavel.eDeklaracje
                 return m_Success;
             }
 
-            XmlReaderSettings vrs = new XmlReaderSettings();
-            vrs.ValidationType = ValidationType.Schema;
-            vrs.Schemas.Add(null, schemalocation);
-            vrs.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
-            
-            XmlReader vr = XmlReader.Create(schemaRdr,vrs);
-            m_Success = true;
-            while (vr.Read());
-            vr.Close();
+            try
+            {
+                XmlReaderSettings vrs = new XmlReaderSettings();
+                vrs.ValidationType = ValidationType.Schema;
+                vrs.Schemas.Add(null, schemalocation);
+                vrs.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
+
+                XmlReader vr = XmlReader.Create(schemaRdr,vrs);
+                m_Success = true;
+                while (vr.Read());
+                vr.Close();
+            }
+            finally
+            {
+                schemaRdr.Close();
+            }
             
             return m_Success;
         }

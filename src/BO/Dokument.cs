@@ -69,7 +69,7 @@ namespace Ralsavel.eDeklaracje.BO
         }
 
         private static PropertyInfo<string> NipPlatnikaProperty =
-            RegisterProperty<string>(typeof(Dokument), new PropertyInfo<string>("Podmiot"));
+            RegisterProperty<string>(typeof(Dokument), new PropertyInfo<string>("NipPlatnika"));
 
         public string NipPlatnika
         {
@@ -335,7 +335,7 @@ namespace Ralsavel.eDeklaracje.BO
             _nazwaBezSciezki = NazwaPliku;
             int ostatnia = _nazwaBezSciezki.LastIndexOf(Path.DirectorySeparatorChar);
             if (ostatnia > 0) _nazwaBezSciezki =
-              _nazwaBezSciezki.Substring(ostatnia, _nazwaBezSciezki.Length - ostatnia);
+              _nazwaBezSciezki.Substring(ostatnia + 1, _nazwaBezSciezki.Length - ostatnia - 1);
             return _nazwaBezSciezki;
         }
 

@@ -162,13 +162,15 @@ namespace Ralsavel.eDeklaracje.BO
         {
             if (e.ChangeType == WatcherChangeTypes.Changed)
             {
-                Control.Invoke(new Action<object>(Refresh), _Dictionnary[e.FullPath]);
+                Control.Invoke(new Action<object>(Refresh), e.FullPath);
             }
         }
 
         void Refresh(object obj)
         {
-            ((Dokument)obj).Refresh();
+            Dokument d;
+            if (_Dictionnary.TryGetValue((string)obj, out d))
+                d.Refresh();
         }
 
         void RemoveDokument(object obj)
@@ -186,7 +188,12 @@ namespace Ralsavel.eDeklaracje.BO
         }
         void RenameDokument(System.IO.RenamedEventArgs obj)
         {
-            Dokument d = _Dictionnary[obj.OldFullPath];
+            Dokument d;
+            if (!_Dictionnary.TryGetValue(obj.OldFullPath, out d))
+            {
+                CreateDokument(obj.FullPath);
+                return;
+            }
             _Dictionnary.Remove(obj.OldFullPath);
             _Dictionnary.Add(obj.FullPath, d);
             d.NazwaPliku = obj.FullPath;

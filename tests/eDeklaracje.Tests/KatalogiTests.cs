@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -27,6 +28,12 @@ namespace Ralsavel.eDeklaracje.Tests
             File.WriteAllText(Path.Combine(OknoProgramu.Katalog("Podpisane").Sciezka, "a.xml"), "<a/>");
             program.CzekajNaListe("Podpisane", 1);
             OknoProgramu.Czekaj(() => program.W(() => program.Okno.treeKatalogi.Nodes[3].Text) == "Podpisane (1)");
+
+            // Inny program zapisuje plik tymczasowy i zmienia jego nazwę na .xml.
+            string podpisane = OknoProgramu.Katalog("Podpisane").Sciezka;
+            File.WriteAllText(Path.Combine(podpisane, "b.tmp"), "<b/>");
+            Process.Start(new ProcessStartInfo("mv", "b.tmp b.xml") { WorkingDirectory = podpisane, UseShellExecute = false }).WaitForExit();
+            Assert.Equal(new[] { "a.xml", "b.xml" }, program.CzekajNaListe("Podpisane", 2).Select(d => d.NazwaPlikuBezSciezki()).OrderBy(n => n));
         }
 
         [Fact]

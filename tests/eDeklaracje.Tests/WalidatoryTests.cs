@@ -41,5 +41,16 @@ namespace Ralsavel.eDeklaracje.Tests
             Assert.False(v3.ValidateXml(Path.Combine(OknoProgramu.Dane, "PIT-40.xml")));
             Assert.Contains("noNamespaceSchemaLocation", v3.ErrorMessage);
         }
+
+        [Fact]
+        public void XMLValidatorV3_KazdyPlikSprawdzaWlasnymSchematemIWlasnymiBledami()
+        {
+            XMLValidatorV3 v3 = new XMLValidatorV3(null);
+            Assert.False(v3.ValidateXml(Plik("bledny.xml", OknoProgramu.Deklaracja("PIT-11.xml").Replace(">17<", ">x<"))));
+            Assert.True(v3.ValidateXml(Plik("poprawny.xml", OknoProgramu.Deklaracja("PIT-11.xml"))));
+            Assert.Null(v3.ErrorMessage);
+            Assert.False(v3.ValidateXml(Path.Combine(OknoProgramu.Dane, "PIT-40.xml")));
+            Assert.Contains("noNamespaceSchemaLocation", v3.ErrorMessage);
+        }
     }
 }
