@@ -25,12 +25,12 @@ namespace Ralsavel.eDeklaracje.Tests
             Assert.Equal(new[] { "Robocze (0)", "Do podpisania (0)", "Niezweryfikowane (0)", "Podpisane (0)", "Skrzynka nadawcza (0)", "Wysłane (0)" }, wezly);
             Assert.True(Directory.Exists(OknoProgramu.Katalog("Wysłane").Sciezka));
 
-            File.WriteAllText(Path.Combine(OknoProgramu.Katalog("Podpisane").Sciezka, "a.xml"), "<a/>");
+            string podpisane = OknoProgramu.Katalog("Podpisane").Sciezka;
+            File.WriteAllText(Path.Combine(podpisane, "a.xml"), "<a/>");
             program.CzekajNaListe("Podpisane", 1);
             OknoProgramu.Czekaj(() => program.W(() => program.Okno.treeKatalogi.Nodes[3].Text) == "Podpisane (1)");
 
             // Inny program zapisuje plik tymczasowy i zmienia jego nazwę na .xml.
-            string podpisane = OknoProgramu.Katalog("Podpisane").Sciezka;
             File.WriteAllText(Path.Combine(podpisane, "b.tmp"), "<b/>");
             Process.Start(new ProcessStartInfo("mv", "b.tmp b.xml") { WorkingDirectory = podpisane, UseShellExecute = false }).WaitForExit();
             Assert.Equal(new[] { "a.xml", "b.xml" }, program.CzekajNaListe("Podpisane", 2).Select(d => d.NazwaPlikuBezSciezki()).OrderBy(n => n));
