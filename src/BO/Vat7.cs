@@ -13,14 +13,14 @@ namespace Ralsavel.eDeklaracje.BO
         {
             // osoby fizyczne: Nazwisko, ImiePierwsze
             // osoby niefizyczne: PelnaNazwa
-            XPathNavigator imie = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/Nazwisko");
-            if (imie != null)
+            XPathNavigator nazwisko = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/Nazwisko");
+            if (nazwisko != null)
             {
-                XPathNavigator nazwisko = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/ImiePierwsze");
-                return imie.Value + " " + nazwisko.Value;
+                XPathNavigator imie = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaFizyczna/ImiePierwsze");
+                return nazwisko.Value + " " + imie.Value;
             }
-            imie = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/PelnaNazwa");
-            return imie.Value;
+            nazwisko = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/PelnaNazwa");
+            return nazwisko.Value;
         }
         public override string PobierzNipPodatnika()
         {
@@ -32,7 +32,7 @@ namespace Ralsavel.eDeklaracje.BO
             nip = nav.SelectSingleNode("/Deklaracja/Podmiot1/OsobaNiefizyczna/NIP");
             return nip.Value;
         }
-        public override System.Nullable<DateTime> PobierzOkresOd()
+        public override DateTime? PobierzOkresOd()
         {
             XPathNavigator xpms = nav.SelectSingleNode("/Deklaracja/Naglowek/Miesiac");
             if (xpms == null)
@@ -42,7 +42,7 @@ namespace Ralsavel.eDeklaracje.BO
                 return null;
             return new DateTime(xpry.ValueAsInt, xpms.ValueAsInt, 1);
         }
-        public override System.Nullable<DateTime> PobierzOkresDo()
+        public override DateTime? PobierzOkresDo()
         {
             XPathNavigator xpms = nav.SelectSingleNode("/Deklaracja/Naglowek/Miesiac");
             if (xpms == null)
