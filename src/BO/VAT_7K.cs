@@ -37,28 +37,28 @@ namespace Ralsavel.eDeklaracje.BO
 
         public override DateTime? PobierzOkresOd()
         {
-            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
-            if (nav_n != null)
+            XPathNavigator kwartal = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+            if (kwartal != null)
             {
-                XPathNavigator nav_y= nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
-                if (nav_y == null)
+                XPathNavigator rok= nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+                if (rok == null)
                     return null;
                 else
-                    return DateUtils.GetStartOfQuarter(nav_y.ValueAsInt, nav_n.ValueAsInt);
+                    return DateUtils.GetStartOfQuarter(rok.ValueAsInt, kwartal.ValueAsInt);
             }
             return null;
         }
 
         public override DateTime? PobierzOkresDo()
         {
-            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
-            if (nav_n != null)
+            XPathNavigator kwartal = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+            if (kwartal != null)
             {
-                XPathNavigator nav_y = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
-                if (nav_y == null)
+                XPathNavigator rok = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+                if (rok == null)
                     return null;
                 else
-                    return DateUtils.GetEndOfQuarter(nav_y.ValueAsInt, nav_n.ValueAsInt);
+                    return DateUtils.GetEndOfQuarter(rok.ValueAsInt, kwartal.ValueAsInt);
             }
             return null;
         }

@@ -37,45 +37,45 @@ namespace Ralsavel.eDeklaracje.BO
 
         public override DateTime? PobierzOkresOd()
         {
-            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
-            if (nav_n != null)
+            XPathNavigator rok = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+            if (rok != null)
             {
-                XPathNavigator nav_o = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
-                XPathNavigator nav_a = nav.SelectSingleNode("/Deklaracja/Naglowek/Miesiac");
-                if (nav_o == null && nav_a == null)
+                XPathNavigator kwartal = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+                XPathNavigator miesiac = nav.SelectSingleNode("/Deklaracja/Naglowek/Miesiac");
+                if (kwartal == null && miesiac == null)
                     return null;
-                else if (nav_o == null)
-                    return new DateTime(nav_n.ValueAsInt, nav_a.ValueAsInt, 1);
+                else if (kwartal == null)
+                    return new DateTime(rok.ValueAsInt, miesiac.ValueAsInt, 1);
                 else
-                    return DateUtils.GetStartOfQuarter(nav_n.ValueAsInt, nav_o.ValueAsInt);
+                    return DateUtils.GetStartOfQuarter(rok.ValueAsInt, kwartal.ValueAsInt);
             }
             return null;
         }
 
         public override DateTime? PobierzOkresDo()
         {
-            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
-            if (nav_n != null)
+            XPathNavigator rok = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
+            if (rok != null)
             {
-                XPathNavigator nav_o = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
-                XPathNavigator nav_a = nav.SelectSingleNode("/Deklaracja/Naglowek/Miesiac");
-                if (nav_o == null && nav_a == null)
+                XPathNavigator kwartal = nav.SelectSingleNode("/Deklaracja/Naglowek/Kwartal");
+                XPathNavigator miesiac = nav.SelectSingleNode("/Deklaracja/Naglowek/Miesiac");
+                if (kwartal == null && miesiac == null)
                     return null;
-                else if (nav_o == null)
-                    return new DateTime(nav_n.ValueAsInt, nav_a.ValueAsInt, DateTime.DaysInMonth(nav_n.ValueAsInt, nav_a.ValueAsInt));
+                else if (kwartal == null)
+                    return new DateTime(rok.ValueAsInt, miesiac.ValueAsInt, DateTime.DaysInMonth(rok.ValueAsInt, miesiac.ValueAsInt));
                 else
-                    return DateUtils.GetEndOfQuarter(nav_n.ValueAsInt, nav_o.ValueAsInt);
+                    return DateUtils.GetEndOfQuarter(rok.ValueAsInt, kwartal.ValueAsInt);
             }
             return null;
         }
 
         public override bool PobierzKorekta()
         {
-            XPathNavigator nav_n = nav.SelectSingleNode("/Deklaracja/Naglowek/KodFormularza");
-            if (nav_n == null)
+            XPathNavigator kodFormularza = nav.SelectSingleNode("/Deklaracja/Naglowek/KodFormularza");
+            if (kodFormularza == null)
                 return false;
 
-            if (nav_n.Value == "VAT-UEK")
+            if (kodFormularza.Value == "VAT-UEK")
                 return true;
 
             string opis = string.Empty;
