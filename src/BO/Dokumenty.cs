@@ -97,11 +97,11 @@ namespace Ralsavel.eDeklaracje.BO
         }
 
         #region Add Filies
-        private void AddFilies(string dopodpisu)
+        private void AddFilies(string katalog)
         {
-            if (System.IO.Directory.Exists(dopodpisu))
+            if (System.IO.Directory.Exists(katalog))
             {
-                System.IO.FileSystemWatcher fsw = new System.IO.FileSystemWatcher(dopodpisu, @"*.xml");
+                System.IO.FileSystemWatcher fsw = new System.IO.FileSystemWatcher(katalog, @"*.xml");
                 fsw.Changed += new FileSystemEventHandler(fsw_Changed);
                 fsw.Deleted += new FileSystemEventHandler(fsw_Deleted);
                 fsw.Created += new FileSystemEventHandler(fsw_Created);
@@ -109,16 +109,14 @@ namespace Ralsavel.eDeklaracje.BO
 
                 string[] filies = null;
                 if (!_podkatalog)
-                    filies = Directory.GetFiles(dopodpisu, @"*.xml");
+                    filies = Directory.GetFiles(katalog, @"*.xml");
                 else
-                    filies = Directory.GetFiles(dopodpisu, @"*.xml",SearchOption.AllDirectories);
+                    filies = Directory.GetFiles(katalog, @"*.xml",SearchOption.AllDirectories);
 
-                string f;
                 Dokument d ;
                 foreach (string s in filies)
                 {
-                    f = s;
-                    d = Dokument.GetChild(f, this.Control);
+                    d = Dokument.GetChild(s, this.Control);
                     base.Add(d);
                     _Dictionnary.Add(d.NazwaPliku, d);
                 }
