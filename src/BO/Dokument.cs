@@ -269,7 +269,7 @@ namespace Ralsavel.eDeklaracje.BO
             if (control != null)
             {
                 control.Invoke(new Action<string>(SetNazwa), naglowek.PobierzNazwe());
-                control.Invoke(new Action<string>(SetPodmiot), naglowek.PobierzPlatnika());
+                control.Invoke(new Action<string>(SetPlatnik), naglowek.PobierzPlatnika());
                 control.Invoke(new Action<string>(SetNipPlatnika), naglowek.PobierzNipPlatnika());
                 control.Invoke(new Action<string>(SetPodatnik), naglowek.PobierzPodatnika());
                 control.Invoke(new Action<string>(SetNipPodatnika), naglowek.PobierzNipPodatnika());
@@ -280,15 +280,15 @@ namespace Ralsavel.eDeklaracje.BO
             }
         }
 
-        private void SetNazwa(string sb)
+        private void SetNazwa(string tekst)
         {
-            SetProperty<string>(NazwaProperty, sb);
+            SetProperty<string>(NazwaProperty, tekst);
         }
         private void SetTypPliku(string tekst)
         {
             SetProperty<string>(TypPlikuProperty, tekst);
         }
-        private void SetPodmiot(string tekst)
+        private void SetPlatnik(string tekst)
         {
             SetProperty<string>(PlatnikProperty, tekst);
         }
