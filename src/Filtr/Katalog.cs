@@ -251,10 +251,10 @@ namespace Ralsavel.eDeklaracje.Filtr
         private void SetCaption(object obj)
         {
 
-            var site = obj as Katalog;
+            var katalog = obj as Katalog;
 
             // This count comes from the in-memory list, not from the disk.
-            Caption = string.Format("{0} ({1})", Nazwa, site.Dokumenty.Count.ToString());
+            Caption = string.Format("{0} ({1})", Nazwa, katalog.Dokumenty.Count.ToString());
 
             if (Parent != null)
             {
