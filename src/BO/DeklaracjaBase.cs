@@ -24,14 +24,10 @@ namespace Ralsavel.eDeklaracje.BO
 
         public virtual int? PobierzRok()
         {
-            string c = string.Empty;
             XPathNavigator rok = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
             if (rok != null)
-                c = rok.Value;
-            if (rok != null)
             {
-                c = rok.Value;
-                return int.Parse(c);
+                return int.Parse(rok.Value);
             }
             return null;
 
@@ -59,27 +55,21 @@ namespace Ralsavel.eDeklaracje.BO
 
         public virtual DateTime? PobierzOkresOd()
         {
-            string c = string.Empty;
             XPathNavigator okresOd = nav.SelectSingleNode("/Deklaracja/Naglowek/OkresOd");
             if (okresOd != null)
-                c = okresOd.Value;
-            if (okresOd != null)
             {
-                c = okresOd.Value;
-                return DateTime.Parse(c);
+                return DateTime.Parse(okresOd.Value);
             }
             return null;
         }
 
         public virtual DateTime? PobierzOkresDo()
         {
-            string c = string.Empty;
             XPathNavigator okresDo = nav.SelectSingleNode("/Deklaracja/Naglowek/OkresDo");
 
             if (okresDo != null)
             {
-                c = okresDo.Value;
-                return DateTime.Parse(c);
+                return DateTime.Parse(okresDo.Value);
             }
             return null;
         }
@@ -161,7 +151,6 @@ namespace Ralsavel.eDeklaracje.BO
 
         public override int? PobierzRok()
         {
-            string c = string.Empty;
             XPathNavigator WariantFormularza = nav.SelectSingleNode("/Deklaracja/Naglowek/WariantFormularza");
             XPathNavigator rok;
             if (WariantFormularza.ValueAsInt < 18)
@@ -169,8 +158,7 @@ namespace Ralsavel.eDeklaracje.BO
                 rok = nav.SelectSingleNode("/Deklaracja/Naglowek/OkresOd");
                 if (rok != null)
                 {
-                    c = rok.Value;
-                    return DateTime.Parse(c).Year;
+                    return DateTime.Parse(rok.Value).Year;
                 }
             }
             else
@@ -178,8 +166,7 @@ namespace Ralsavel.eDeklaracje.BO
                 rok = nav.SelectSingleNode("/Deklaracja/Naglowek/Rok");
                 if (rok != null)
                 {
-                    c = rok.Value;
-                    return int.Parse(c);
+                    return int.Parse(rok.Value);
                 }
             }
             return null;
@@ -187,18 +174,14 @@ namespace Ralsavel.eDeklaracje.BO
         }
         public override DateTime? PobierzOkresOd()
         {
-            string c = string.Empty;
             XPathNavigator WariantFormularza = nav.SelectSingleNode("/Deklaracja/Naglowek/WariantFormularza");
             XPathNavigator okresOd;
             if (WariantFormularza.ValueAsInt < 18)
             {
                 okresOd = nav.SelectSingleNode("/Deklaracja/Naglowek/OkresOd");
                 if (okresOd != null)
-                    c = okresOd.Value;
-                if (okresOd != null)
                 {
-                    c = okresOd.Value;
-                    return DateTime.Parse(c);
+                    return DateTime.Parse(okresOd.Value);
                 }
             }
             else
@@ -214,7 +197,6 @@ namespace Ralsavel.eDeklaracje.BO
 
         public override DateTime? PobierzOkresDo()
         {
-            string c = string.Empty;
             XPathNavigator WariantFormularza = nav.SelectSingleNode("/Deklaracja/Naglowek/WariantFormularza");
             XPathNavigator okresDo;
             if (WariantFormularza.ValueAsInt < 18)
@@ -223,8 +205,7 @@ namespace Ralsavel.eDeklaracje.BO
 
                 if (okresDo != null)
                 {
-                    c = okresDo.Value;
-                    return DateTime.Parse(c);
+                    return DateTime.Parse(okresDo.Value);
                 }
             }
             else
